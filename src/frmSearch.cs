@@ -744,9 +744,9 @@ namespace SQLSurfer
 				while ((previous = this.txtrViewer.Find(searchString, previous, -1, RichTextBoxFinds.None)) > 0)
 				{
 					txtrViewer.Select(previous, searchString.Length);
-					// GetUpperBound(0) is 3, so word 0 is Aqua, word 1 Yellow, word 2
-					// LightSeaGreen, and word 3 Aqua again.
-					txtrViewer.SelectionHighlightColor = highlightColors[count % highlightColors.GetUpperBound(0)];
+					// Word 0 is Aqua, word 1 Yellow, word 2 LightSeaGreen, word 3 LightSteelBlue,
+					// and word 4 Aqua again.
+					txtrViewer.SelectionHighlightColor = highlightColors[count % highlightColors.Length];
 					previous ++;
 					stringMatches.Add(previous);
 				}
