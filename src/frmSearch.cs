@@ -791,6 +791,7 @@ namespace SQLSurfer
 				Height = Convert.ToInt32(windowSize[1]);
 				Top = Convert.ToInt32(windowSize[2]);
 				Left = Convert.ToInt32(windowSize[3]);
+				StartPosition = FormStartPosition.Manual;
 
 			}
 			ActiveControl = txtSearch;

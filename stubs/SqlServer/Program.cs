@@ -43,7 +43,6 @@ class Session(TcpClient client)
 					case 0x11: Sspi(message); break;
 					case 0x01: Execute(Encoding.Unicode.GetString(message, HeadersLength(message), message.Length - HeadersLength(message)), new List<MySqlParameter>()); break;
 					case 0x03: Rpc(message); break;
-					case 0x06: Send(Done(0x20, 0)); break;
 				}
 			}
 		}
@@ -198,7 +197,7 @@ class Session(TcpClient client)
 				}
 			}
 			while (reader.NextResult());
-			answer.Write(Done(0x10, reader.RecordsAffected));
+			answer.Write(Done(0, 0));
 		}
 		catch (MySqlException e)
 		{
