@@ -175,7 +175,7 @@ class Session(TcpClient client)
 			ushort length = r.ReadUInt16();
 			parameters.Add(new MySqlParameter(name, length == 0xFFFF ? DBNull.Value : Encoding.Unicode.GetString(r.ReadBytes(length))));
 		}
-		Execute((string)parameters[0].Value!, parameters.Skip(2).ToList());
+		Execute((string)parameters[0].Value, parameters.Skip(2).ToList());
 	}
 
 	void Execute(string sql, List<MySqlParameter> parameters)
