@@ -29,8 +29,8 @@ namespace SQLSurfer
 		}
 
 		/// <summary>
-		/// Matches built here have no SearchResult, so reading Children on them enumerates a null
-		/// collection.
+		/// Matches built here belong to no SearchResult, so they scan an empty one and have no
+		/// children.
 		/// </summary>
 		public Match(ObjectType thisObjectType, String newDescription, Match thisParent, String newProcedureName, Member newMember)
 		{
@@ -39,6 +39,7 @@ namespace SQLSurfer
 			parent = thisParent;
 			procedureName = newProcedureName;
 			member = newMember;
+			searchResultParent = new SearchResult();
 		}
 
 		public String Description
@@ -72,7 +73,7 @@ namespace SQLSurfer
 				ArrayList children = new ArrayList();
 				// Children are found by scanning every match in the owning result for a parent
 				// equal to this one, so the list is rebuilt on each read. Only matches made with
-				// the SearchResult constructor have a result to scan.
+				// the SearchResult constructor have a result to scan; the others scan an empty one.
 				foreach(Match currentMatch in searchResultParent)
 				{
 					if(currentMatch.parent == this)

@@ -12,18 +12,18 @@ namespace SQLSurfer
 		{
 			body = Body;
 
-			// The name is the text before the first "(", with the keywords removed and whitespace
-			// trimmed. For example, "Public Function Foo(x)" gives "Foo".
+			// The name is the text before the first "(", with the keywords and the space after each
+			// removed and whitespace trimmed. For example, "Public Function Foo(x)" gives "Foo".
 			int point = body.IndexOf("(");
 
 			if(point > -1)
 			{
 				name = body.Substring(0,point);
-				name = name.Replace("Private","");
-				name = name.Replace("Public","");
-				name = name.Replace("Sub","");
-				name = name.Replace("Function","");
-				name = name.Replace("Property","");
+				name = name.Replace("Private ","");
+				name = name.Replace("Public ","");
+				name = name.Replace("Sub ","");
+				name = name.Replace("Function ","");
+				name = name.Replace("Property ","");
 				name = name.Trim();
 			}
 			else

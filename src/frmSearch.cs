@@ -562,12 +562,11 @@ namespace SQLSurfer
 				{
 					allFound = false;
 
-					// allFound is set when a word is missing or sits only at index 0. A member is
-					// added only while it stays false. An empty word from doubled spaces gives
-					// IndexOf 0, so it also excludes the member.
+					// allFound is set when a word is missing. A member is added only while it stays
+					// false. An empty word from doubled spaces gives IndexOf 0, so it excludes nothing.
 					foreach (string searchString in txtSearch.Text.Split(" ".ToCharArray()))
 					{
-						if (member.Body.ToUpper().IndexOf(searchString.ToUpper()) <= 0)
+						if (member.Body.ToUpper().IndexOf(searchString.ToUpper()) < 0)
 						{
 							allFound = true;
 						}
@@ -587,7 +586,7 @@ namespace SQLSurfer
 
 						if (previousResult.TypeOfObject == Match.ObjectType.SP || previousResult.TypeOfObject == Match.ObjectType.View)
 						{
-							if (member.Body.ToUpper().IndexOf(previousResult.Description.ToUpper()) > 0)
+							if (member.Body.ToUpper().IndexOf(previousResult.Description.ToUpper()) >= 0)
 							{
 								searchResult.Add(new Match(Match.ObjectType.Code, file.Name, previousResult, member.Name, member));
 							}
@@ -735,20 +734,19 @@ namespace SQLSurfer
 			int count = 0;
 			Color[] highlightColors = new Color[] {Color.Aqua, Color.Yellow, Color.LightSeaGreen, Color.LightSteelBlue};
 
-			foreach (string searchString in itemToHighlight.Split(" ".ToCharArray()))
+			foreach (string searchString in itemToHighlight.Split(" ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
 			{
 				previous = 0;
-				// Find returns -1 when nothing is found, and a hit at position 0 also stops the
-				// loop. Each stored position is one past the hit start, for example a hit at 10
-				// stores 11.
-				while ((previous = this.txtrViewer.Find(searchString, previous, -1, RichTextBoxFinds.None)) > 0)
+				// Find returns -1 when nothing is found. Each stored position is the hit start, and
+				// the next Find begins one past it.
+				while ((previous = this.txtrViewer.Find(searchString, previous, -1, RichTextBoxFinds.None)) >= 0)
 				{
 					txtrViewer.Select(previous, searchString.Length);
 					// Word 0 is Aqua, word 1 Yellow, word 2 LightSeaGreen, word 3 LightSteelBlue,
 					// and word 4 Aqua again.
 					txtrViewer.SelectionHighlightColor = highlightColors[count % highlightColors.Length];
-					previous ++;
 					stringMatches.Add(previous);
+					previous ++;
 				}
 				count ++;
 			}

@@ -88,11 +88,14 @@ namespace SQLSurfer.Tests
 			Match procedure = search.Result.Cast<Match>().Single(m => m.Description == "GetCustomerOrders");
 			Match child = (Match)Assert.Single(procedure.Children);
 			Assert.Equal("modOrders.bas LoadOrders", child.Description + " " + child.ProcedureName);
+			Assert.Empty(child.Children);
 			Assert.Single(search.Result.Cast<Match>(), m => m.TypeOfObject == Match.ObjectType.Code && m.Parent == null);
 			ListView list = Forms.Get<ListView>(search, "lstSearch");
 			ListViewItem row = list.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "GetCustomerOrders");
 			Assert.Equal(new[] { "modOrders.bas", "LoadOrders" }, new[] { list.Items[row.Index + 1].SubItems[1].Text, list.Items[row.Index + 1].SubItems[2].Text });
 			Assert.Equal(Color.Blue, list.Items[row.Index + 1].ForeColor);
+			// A word at the start of a member's body counts.
+			Assert.Contains("Code modOrders.bas LoadOrders", Find(search, "public"));
 		}
 
 		[Fact]
@@ -127,6 +130,10 @@ namespace SQLSurfer.Tests
 			// The fourth word takes the fourth colour.
 			viewer.Select(viewer.Text.IndexOf("Email"), 5);
 			Assert.Equal(Color.LightSteelBlue.ToArgb(), viewer.SelectionBackColor.ToArgb());
+
+			// A hit at the start of the text counts, and a doubled space adds no word.
+			search.View(search.Result.Cast<Match>().Single(m => m.Description == "GetCustomerOrders"), "create  procedure");
+			Assert.Equal("Found 2 match(es)", Forms.Get<Label>(search, "lblMatches").Text);
 		}
 
 		[Fact]
