@@ -555,24 +555,24 @@ namespace SQLSurfer
 				files = new Files(AppRegistry.ProjectPath);
 			}
 			
-			bool allFound = false;
+			bool wordMissing = false;
 			foreach (File file in files)
 			{
 				foreach (Member member in file)
 				{
-					allFound = false;
+					wordMissing = false;
 
-					// allFound is set when a word is missing. A member is added only while it stays
-					// false. An empty word from doubled spaces gives IndexOf 0, so it excludes nothing.
+					// A member is added only when no word is missing. An empty word from doubled
+					// spaces gives IndexOf 0, so it excludes nothing.
 					foreach (string searchString in txtSearch.Text.Split(" ".ToCharArray()))
 					{
 						if (member.Body.ToUpper().IndexOf(searchString.ToUpper()) < 0)
 						{
-							allFound = true;
+							wordMissing = true;
 						}
 					}
 
-					if (!allFound)
+					if (!wordMissing)
 					{
 						searchResult.Add(new Match(Match.ObjectType.Code, file.Name, null, member.Name, member));
 					}
