@@ -429,8 +429,8 @@ namespace SQLSurfer
 
 			if (chkDatabase.Checked)
 			{
-				string searchString2 = string.Empty;
-				string searchString3 = string.Empty;
+				string textConditions = string.Empty;
+				string nameConditions = string.Empty;
 				ArrayList searchParameters = new ArrayList();
 				// Split with an empty separator array splits on whitespace, so every word must
 				// occur. An empty search box gives one pattern, "%%", which matches every row.
@@ -439,8 +439,8 @@ namespace SQLSurfer
 					// Names run @search0, @search1 and so on. The loop that binds values rebuilds
 					// the same names by index, so the two must stay in step.
 					string parameterName = "@search" + searchParameters.Count.ToString();
-					searchString2 = searchString2 + " AND c.text LIKE " + parameterName;
-					searchString3 = searchString3 + " AND c.name LIKE " + parameterName;
+					textConditions = textConditions + " AND c.text LIKE " + parameterName;
+					nameConditions = nameConditions + " AND c.name LIKE " + parameterName;
 					// For "order total" this gives @search0 = "%order%" and @search1 = "%total%",
 					// each tested with LIKE as a contains check.
 					searchParameters.Add("%" + searchString + "%");
@@ -471,7 +471,7 @@ namespace SQLSurfer
 										"FROM	syscomments c INNER JOIN " +
 										"		sysobjects o " +
 										"ON c.id = o.id " +
-										"WHERE		encrypted = 0 " + searchString2 +
+										"WHERE		encrypted = 0 " + textConditions +
 										"	AND (OBJECTPROPERTY(c.id, 'IsReplProc') = 1 " +
 										"		OR OBJECTPROPERTY(c.id, 'IsExtendedProc') = 1 " +
 										"		OR OBJECTPROPERTY(c.id, 'IsProcedure') = 1 " +
@@ -486,7 +486,7 @@ namespace SQLSurfer
 					queryString = queryString + " UNION " +
 												"(SELECT DISTINCT o.name AS 'Object name', 'Table' AS 'Object type' " +
 												"from syscolumns c inner join sysobjects o on c.id = o.id " +
-												"where o.Xtype = 'U' " + searchString3 + " )";
+												"where o.Xtype = 'U' " + nameConditions + " )";
 
                     
 					queryString = queryString + " ORDER BY	'Object type', 'Object name'";
@@ -683,7 +683,7 @@ namespace SQLSurfer
 				}
 				case Match.ObjectType.Table:
 				{
-					string theString = String.Empty;
+					string columnText = String.Empty;
 					SQLDMO.Columns columns = this.thedatabase.Tables.Item(matchToView.Description,"").Columns;
 				
 					foreach (SQLDMO.Column c in columns)
@@ -692,14 +692,14 @@ namespace SQLSurfer
 						// to 30, a tab, then "varchar(50)".
 						if (c.Datatype.Contains("varchar"))
 						{
-							theString = theString + c.Name.PadRight(30) + "\t" + c.Datatype.ToString() + "(" + c.Length.ToString() + ")\n";
+							columnText = columnText + c.Name.PadRight(30) + "\t" + c.Datatype.ToString() + "(" + c.Length.ToString() + ")\n";
 						}
 						else
 						{
-							theString = theString + c.Name.PadRight(30) + "\t" + c.Datatype.ToString() + "\n";
+							columnText = columnText + c.Name.PadRight(30) + "\t" + c.Datatype.ToString() + "\n";
 						}
 					}
-					txtrViewer.Text = theString;
+					txtrViewer.Text = columnText;
 					break;
 				}
 				case Match.ObjectType.Code:
