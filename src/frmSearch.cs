@@ -506,20 +506,17 @@ namespace SQLSurfer
 						{
 							case "Stored Procedure":
 							{
-								Match spToAdd = new Match(searchResult, Match.ObjectType.SP, reader[0].ToString());
-								searchResult.Add(spToAdd);
+								searchResult.Add(new Match(searchResult, Match.ObjectType.SP, reader[0].ToString()));
 								break;
 							}
 							case "View":
 							{
-								Match viewToAdd = new Match(searchResult, Match.ObjectType.View, reader[0].ToString());
-								searchResult.Add(viewToAdd);
+								searchResult.Add(new Match(searchResult, Match.ObjectType.View, reader[0].ToString()));
 								break;
 							}
 							case "Table":
 							{
-								Match tableToAdd = new Match(searchResult, Match.ObjectType.Table, reader[0].ToString());
-								searchResult.Add(tableToAdd);
+								searchResult.Add(new Match(searchResult, Match.ObjectType.Table, reader[0].ToString()));
 								break;
 							}
 						}
@@ -582,7 +579,7 @@ namespace SQLSurfer
 					// child code match linked through Parent.
 					for (int i = searchResult.Count - 1; i >= 0 ; i--)
 					{
-						Match previousResult = (Match)searchResult[i];
+						Match previousResult = searchResult[i];
 
 						if (previousResult.TypeOfObject == Match.ObjectType.SP || previousResult.TypeOfObject == Match.ObjectType.View)
 						{
@@ -692,11 +689,11 @@ namespace SQLSurfer
 						// to 30, a tab, then "varchar(50)".
 						if (c.Datatype.Contains("varchar"))
 						{
-							columnText = columnText + c.Name.PadRight(30) + "\t" + c.Datatype.ToString() + "(" + c.Length.ToString() + ")\n";
+							columnText = columnText + c.Name.PadRight(30) + "\t" + c.Datatype + "(" + c.Length.ToString() + ")\n";
 						}
 						else
 						{
-							columnText = columnText + c.Name.PadRight(30) + "\t" + c.Datatype.ToString() + "\n";
+							columnText = columnText + c.Name.PadRight(30) + "\t" + c.Datatype + "\n";
 						}
 					}
 					txtrViewer.Text = columnText;
