@@ -1,5 +1,4 @@
 using System;
-using SQLSurfer;
 namespace SQLSurfer
 {
 	public class SQLSurfer
@@ -11,10 +10,9 @@ namespace SQLSurfer
 			// unhandled crash.
 			try
 			{
-				frmLogin log = new frmLogin();
-				System.Windows.Forms.DialogResult result = log.ShowDialog();
+				frmLogin loginForm = new frmLogin();
 				// The search form opens only when login returns OK; any other result exits.
-				switch(result)
+				switch(loginForm.ShowDialog())
 				{
 
 					case System.Windows.Forms.DialogResult.OK:
@@ -27,8 +25,7 @@ namespace SQLSurfer
 			}
 			catch(Exception e)
 			{
-				String text = "An error occured: " + e.Message;
-				System.Windows.Forms.MessageBox.Show(text);
+				System.Windows.Forms.MessageBox.Show("An error occured: " + e.Message);
 			}
 		}
 	}
