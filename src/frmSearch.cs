@@ -343,7 +343,7 @@ namespace SQLSurfer
 			this.cmdUp.Name = "cmdUp";
 			this.cmdUp.Size = new System.Drawing.Size(40, 32);
 			this.cmdUp.TabIndex = 20;
-			this.cmdUp.Click += new System.EventHandler(this.cmdUp_Click_1);
+			this.cmdUp.Click += new System.EventHandler(this.cmdUp_Click);
 			// 
 			// lblMatches
 			// 
@@ -757,7 +757,7 @@ namespace SQLSurfer
 			cmdDown.Enabled = (matchIndex < (stringMatches.Count - 1));
 		}
 
-		private void cmdUp_Click_1(object sender, System.EventArgs e)
+		private void cmdUp_Click(object sender, System.EventArgs e)
 		{
 			txtrViewer.Focus();
 			txtrViewer.SelectionStart = (int)stringMatches[--matchIndex];
