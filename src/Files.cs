@@ -4,19 +4,19 @@ namespace SQLSurfer
 {
 	public class Files : System.Collections.CollectionBase
 	{
-		private ArrayList nativefiles = new ArrayList();
+		private ArrayList fileInfos = new ArrayList();
 		public Files (string folder ) 
 		{
-			DirectoryInfo d=new DirectoryInfo (folder);
+			DirectoryInfo directory=new DirectoryInfo (folder);
 			// Searches the top folder only, not subfolders; every .frm file is added before any
 			// .bas file.
-			nativefiles.AddRange(d.GetFiles("*.frm"));
-			nativefiles.AddRange(d.GetFiles("*.bas"));
+			fileInfos.AddRange(directory.GetFiles("*.frm"));
+			fileInfos.AddRange(directory.GetFiles("*.bas"));
 
-			foreach (FileInfo fc in nativefiles)
+			foreach (FileInfo fileInfo in fileInfos)
 				
 			{
-				this.Add(new File(fc));
+				this.Add(new File(fileInfo));
 			}
 		}
 		public void Add(File f)
